@@ -50,8 +50,8 @@ public class BepImporter {
 						int voxelIntZ;
 						int.TryParse( texts[3], out voxelIntZ );
 						vecs.Add( new IntVector3(voxelIntX, voxelIntY, voxelIntZ) );
-						paths.Add( dir.FullName + "\\" + texts[4] );
-						Debug.Log( dir.FullName + "\\" + texts[4] );
+						paths.Add( Path.Combine( dir.FullName, texts[4] ) );
+						Debug.Log( Path.Combine( dir.FullName, texts[4] ) );
 					}
 				}
             }
