@@ -180,5 +180,6 @@ public static class Program
 			Console.WriteLine("no control named " + name);
 		GUI.pending = null;
 		GUI.pendingSlider = false;
+		Scene.Frame(); // the repaint after the click, as Unity's next GUI event
 	}
 }
