@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -54,20 +55,31 @@ public class FileTests
 	}
 
 	// Two neighbouring blocks: one shape without the side they share, or a shape for each block.
+	// Under a comma-decimal locale the obj is still read, and the numbers written, with a decimal point.
 	[Fact]
 	public void ExportWritesOneShapeWithoutHiddenSidesOrAShapeABlock()
 	{
-		string[] two = { "move 640 400", "click", "move 646 400", "click", "key ctrl+e" };
-		Run(two);
-		string wrl = File.ReadAllText("export.wrl");
-		string[] points = Between(wrl, "point [").Split(',', StringSplitOptions.RemoveEmptyEntries);
-		string[][] triangles = Between(wrl, "coordIndex [").Split("-1", StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).Select(t => t.Split(' ')).ToArray();
-		Assert.Equal(20, triangles.Length);
-		Assert.DoesNotContain(triangles, t => t.All(i => points[int.Parse(i)].Trim().StartsWith("0.500000 ")));
-		Run([.. two[..4], "gui Multi Shape", "key ctrl+e"]);
-		wrl = File.ReadAllText("export.wrl");
-		Assert.Equal(2, wrl.Split("Shape {").Length - 1);
-		Assert.Equal(24, wrl.Split(" -1 ").Length - 1);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			string[] two = { "move 640 400", "click", "move 646 400", "click", "key ctrl+e" };
+			Run(two);
+			string wrl = File.ReadAllText("export.wrl");
+			string[] points = Between(wrl, "point [").Split(',', StringSplitOptions.RemoveEmptyEntries);
+			string[][] triangles = Between(wrl, "coordIndex [").Split("-1", StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).Select(t => t.Split(' ')).ToArray();
+			Assert.Equal(20, triangles.Length);
+			Assert.Equal("0.500000 -0.500000 0.500000", points[0]);
+			Assert.StartsWith(" 1.000 1.000 1.000,", Between(wrl, "color ["));
+			Assert.DoesNotContain(triangles, t => t.All(i => points[int.Parse(i)].Trim().StartsWith("0.500000 ")));
+			Run([.. two[..4], "gui Multi Shape", "key ctrl+e"]);
+			wrl = File.ReadAllText("export.wrl");
+			Assert.Equal(2, wrl.Split("Shape {").Length - 1);
+			Assert.Equal(24, wrl.Split(" -1 ").Length - 1);
+			Assert.Contains("point [ 0.500000 -0.500000 0.500000,", wrl);
+			Assert.Contains("color [ 1.000 1.000 1.000,", wrl);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	static string Between(string text, string start) => text.Substring(text.IndexOf(start) + start.Length).Split(']')[0];

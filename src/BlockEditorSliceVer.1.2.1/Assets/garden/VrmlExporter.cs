@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,9 +41,9 @@ public class VrmlExporter
 
                     if (words[0] == "v")
                     {
-                        float x = -float.Parse(words[1]);
-                        float y = float.Parse(words[2]);
-                        float z = -float.Parse(words[3]);
+                        float x = -float.Parse(words[1], CultureInfo.InvariantCulture);
+                        float y = float.Parse(words[2], CultureInfo.InvariantCulture);
+                        float z = -float.Parse(words[3], CultureInfo.InvariantCulture);
                         vl.Add(x);
                         vl.Add(y);
                         vl.Add(z);
@@ -77,13 +78,13 @@ public class VrmlExporter
         StringBuilder builder = new StringBuilder();
         builder.Append("# " + mf.name + " ");
         builder.Append(string.Format("x:{0} y:{1} z:{2},", voxel.Position.X, voxel.Position.Y, voxel.Position.Z));
-        builder.Append(string.Format("x:{0} y:{1} z:{2}", center.x, center.y, center.z));
+        builder.Append(string.Format(CultureInfo.InvariantCulture, "x:{0} y:{1} z:{2}", center.x, center.y, center.z));
         builder.Append("\r\n");
         builder.Append("Shape {\r\n");
         builder.Append("\tgeometry IndexedFaceSet {\r\n\t\tcoord Coordinate {\r\n\t\t\tpoint [ ");
         for (int i = 0; i < vertexs.Length; i += 3)
         {
-            builder.Append(string.Format("{0:F6} {1:F6} {2:F6},",
+            builder.Append(string.Format(CultureInfo.InvariantCulture, "{0:F6} {1:F6} {2:F6},",
                 vertexs[i] * IntVector3.Scale + center.x,
                 vertexs[i + 1] * IntVector3.Scale + center.y,
                 vertexs[i + 2] * IntVector3.Scale - center.z));
@@ -92,7 +93,7 @@ public class VrmlExporter
         builder.Append("\t\tcolorPerVertex TRUE\r\n\t\tcolor Color {\r\n\t\t\tcolor [ ");
         for (int i = 0; i < vertexs.Length; i += 3)
         {
-            builder.Append(string.Format("{0:F3} {1:F3} {2:F3},",
+            builder.Append(string.Format(CultureInfo.InvariantCulture, "{0:F3} {1:F3} {2:F3},",
                 color.r, color.g, color.b));
         }
         builder.Append("]}\r\n");
@@ -156,11 +157,11 @@ public class VrmlExporter
 
             for (int i = 0; i < vertexs.Length; i += 3)
             {
-                pointBuilder.Append(string.Format("{0:F6} {1:F6} {2:F6},",
+                pointBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:F6} {1:F6} {2:F6},",
                     vertexs[i] * IntVector3.Scale + center.x,
                     vertexs[i + 1] * IntVector3.Scale + center.y,
                     vertexs[i + 2] * IntVector3.Scale - center.z));
-                colorBuilder.Append(string.Format("{0:F3} {1:F3} {2:F3},",
+                colorBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0:F3} {1:F3} {2:F3},",
                     color.r, color.g, color.b));
             }
             int shiftNum = 0;
