@@ -56,11 +56,11 @@ public class CameraControllerEx : MonoBehaviour {
 			m_mousePosition = Input.mousePosition;
 		}
 		
-		if( Input.GetMouseButton(0) ) {
+		if( Input.GetMouseButton(MouseButton.LEFT) ) {
 			m_mouseButtonState = MouseButtonState.LeftButtonDown;
-		} else if(Input.GetMouseButton(1) ) {
+		} else if(Input.GetMouseButton(MouseButton.RIGHT) ) {
 			m_mouseButtonState = MouseButtonState.RightButtonDown;
-		} else if(Input.GetMouseButton(2) ) {
+		} else if(Input.GetMouseButton(MouseButton.CENTER) ) {
 			m_mouseButtonState = MouseButtonState.CenterButtonDown;
 		} else {
 			m_mouseButtonState = MouseButtonState.Normal;
