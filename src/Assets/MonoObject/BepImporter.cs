@@ -63,8 +63,7 @@ public class BepImporter {
 		
 		
 		for( int i=0; i<modes.Count; ++i ) {
-			Dictionary<IntVector3,IntColor> v = new Dictionary<IntVector3,IntColor>();
-			v = PngImporter.loadFromPNG( paths[i], modes[i], vecs[i] );
+			Dictionary<IntVector3,IntColor> v = PngImporter.loadFromPNG( paths[i], modes[i], vecs[i] );
 			foreach( KeyValuePair<IntVector3,IntColor> t in v ) {
 				if( voxels.ContainsKey(t.Key) ) {
 					voxels.Remove(t.Key);
